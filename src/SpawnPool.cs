@@ -110,6 +110,7 @@ public class SpawnPool : MonoBehaviour {
             // objId starts at 1 because index 0 was activated in Start.
             Vector3 newTargetPosition = _objs[this.objId].transform.position;
             newTargetPosition.x = randomValue;
+            newTargetPosition.y = prefab.transform.position.y;     //Back on the prefab's row: a healed one hid above the top
             _objs[this.objId].transform.position = newTargetPosition;  //Change the horizontal position of new object
 
             _objs[this.objId].SetActive(true);                                      //Activate the new object

@@ -93,8 +93,20 @@ public class Target : MonoBehaviour
     }
 
     /// <summary>
-    /// A healed target rises 8.5 units per second and hides once above y = 9, clearing its healed
-    /// flag and resetting its colour to white.
+    /// A healed target that the pool shows again comes back as a new one, its bar at the start.
+    /// </summary>
+    void OnEnable()
+    {
+        if(m_healed)
+        {
+            m_healed = false;
+            m_healthBar.addHealth(0.2f - m_healthBar.getHealth());
+        }
+    }
+
+    /// <summary>
+    /// A healed target rises 8.5 units per second and hides once above y = 9, still counted as
+    /// healed, with its colour reset to white.
     /// </summary>
     void FixedUpdate()
     {
@@ -104,7 +116,6 @@ public class Target : MonoBehaviour
             transform.Translate(newTargetPosition, Space.Self);
             if(transform.position.y > 9.0f)
             {
-                m_healed = false;
                 gameObject.SetActive(false);
                 gameObject.GetComponent<Renderer>().material.color = Color.white;
             }

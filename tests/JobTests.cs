@@ -90,6 +90,9 @@ public class JobTests
             game.Run("wait 0.5");
             Assert.Empty(Shown());
             Assert.Equal(Color.white, target.GetComponent<Renderer>().material.color);
+            Assert.True(target.isHealed());
+            game.Run("wait 82");
+            Assert.Equal((0.2, 2f, false), (Math.Round(target.m_healthBar.getHealth(), 3), target.transform.position.y, target.isHealed()));
             return;
         }
         Assert.Fail("no target was healed in ten tries");

@@ -177,7 +177,14 @@ public class GameObject : Object
     /// <summary>Hidden when it or any parent is hidden.</summary>
     public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-    public void SetActive(bool value) => activeSelf = value;
+    /// <summary>Sends OnEnable to its scripts when a hidden object is shown.</summary>
+    public void SetActive(bool value)
+    {
+        var shown = value && !activeSelf;
+        activeSelf = value;
+        if (shown)
+            components.OfType<MonoBehaviour>().Where(s => s.isActiveAndEnabled).ToList().ForEach(s => s.Send("OnEnable"));
+    }
 
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
