@@ -56,7 +56,7 @@ public class Target : MonoBehaviour
         // pass 0.65 and one or two more to reach 0.93.
         m_healthBar.addHealth(UnityEngine.Random.Range(0.2f, 0.3f));
         var currentHealth = m_healthBar.getHealth();
-        var helloLimit = m_healthBar.getHelloLimit();
+        var healLimit = m_healthBar.getHealLimit();
 
         // Overfilling kills the target and costs the player 0.25 of their bar.
         if (currentHealth >= 0.93f)
@@ -68,7 +68,7 @@ public class Target : MonoBehaviour
             m_dead = true;
 
             m_bar.SetActive(false);
-        } else if (currentHealth > helloLimit)
+        } else if (currentHealth > healLimit)
         {
             result = 0.15f;
             m_healed = true;

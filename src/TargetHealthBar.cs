@@ -7,7 +7,7 @@ public class TargetHealthBar : MonoBehaviour
     /// <summary>
     /// Fill level above which a hit counts as healing; 0.93 and above kills instead.
     /// </summary>
-    private readonly float helloGoal = 0.65f;
+    private readonly float healGoal = 0.65f;
     private float currentHealth = 0.2f;
 
 	public void addHealth(float amount)
@@ -22,9 +22,9 @@ public class TargetHealthBar : MonoBehaviour
         return currentHealth;
     }
 
-    public float getHelloLimit()
+    public float getHealLimit()
     {
-        return helloGoal;
+        return healGoal;
     }
 
     void Start()
