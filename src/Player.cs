@@ -62,7 +62,6 @@ public class Player : MonoBehaviour
 
             if (ray.collider != null)
             {
-                float distance = Mathf.Abs(ray.point.x - transform.position.x);
                 var currentColorValue = ray.transform.GetComponent<Target>().onRayHit();
 
                 m_health.addToHealth(currentColorValue);

@@ -52,11 +52,6 @@ public struct Color
     public override string ToString() => $"({r:0.00}, {g:0.00}, {b:0.00})";
 }
 
-public static class Mathf
-{
-    public static float Abs(float f) => Math.Abs(f);
-}
-
 public static class Random
 {
     private static readonly System.Random random = new System.Random();
@@ -271,7 +266,6 @@ public class BoxCollider2D : Collider2D
 public struct RaycastHit2D
 {
     public Collider2D collider;
-    public Vector2 point;
     public Transform transform => collider?.transform;
 }
 
@@ -295,7 +289,7 @@ public static class Physics2D
             if (near <= far)
             {
                 distance = near;
-                hit = new RaycastHit2D { collider = box, point = new Vector2(origin.x + dx * near, origin.y + dy * near) };
+                hit = new RaycastHit2D { collider = box };
             }
         }
         return hit;
