@@ -27,9 +27,9 @@ public class Player : MonoBehaviour
         if (Input.GetAxis("Vertical") > 0)
             direction = Vector3.up;
         else if (Input.GetAxis("Horizontal") < 0)
-            direction = -1.0f * Vector3.right;
+            direction = Vector3.left;
         else if (Input.GetAxis("Vertical") < 0)
-            direction = -1.0f * Vector3.up;
+            direction = Vector3.down;
         else if (Input.GetAxis("Horizontal") > 0)
             direction = Vector3.right;
 

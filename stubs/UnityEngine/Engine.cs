@@ -25,11 +25,12 @@ public struct Vector3
     public Vector3(float x, float y) { this.x = x; this.y = y; }
 
     public static Vector3 up => new Vector3(0, 1);
+    public static Vector3 down => new Vector3(0, -1);
     public static Vector3 right => new Vector3(1, 0);
+    public static Vector3 left => new Vector3(-1, 0);
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y);
     public static Vector3 operator *(Vector3 v, float f) => new Vector3(v.x * f, v.y * f);
-    public static Vector3 operator *(float f, Vector3 v) => v * f;
 
     public override string ToString() => $"({x:0.00}, {y:0.00})";
 }
