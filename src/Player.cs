@@ -62,9 +62,9 @@ public class Player : MonoBehaviour
 
             if (ray.collider != null)
             {
-                var currentColorValue = ray.transform.GetComponent<Target>().onRayHit();
+                var healthChange = ray.transform.GetComponent<Target>().onRayHit();
 
-                m_health.addToHealth(currentColorValue);
+                m_health.addToHealth(healthChange);
 
                 // Checked after every hit: nonzero means the round is over, and the drain is
                 // stopped so the ending cannot turn into a death.
@@ -89,8 +89,8 @@ public class Player : MonoBehaviour
         else if (Input.GetAxis("Horizontal") != 0)
         {
             var axis = Input.GetAxis("Horizontal");
-            Vector3 newPlayerPosition = Vector3.right * Time.deltaTime * this.m_speed * axis;
-            transform.Translate(newPlayerPosition, Space.Self);
+            Vector3 translation = Vector3.right * Time.deltaTime * this.m_speed * axis;
+            transform.Translate(translation, Space.Self);
         }
 
         // Also checked every frame without shooting, since the bar drains on its own.

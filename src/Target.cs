@@ -112,8 +112,8 @@ public class Target : MonoBehaviour
     {
         if(m_healed)
         {
-            Vector3 newTargetPosition = Vector3.up * Time.deltaTime * 8.5f;
-            transform.Translate(newTargetPosition, Space.Self);
+            Vector3 translation = Vector3.up * Time.deltaTime * 8.5f;
+            transform.Translate(translation, Space.Self);
             if(transform.position.y > 9.0f)
             {
                 gameObject.SetActive(false);
