@@ -8,7 +8,7 @@ using Xunit;
 // The stand-in holds one world, so two scenes never run at once.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     private static List<Target> Targets(Game game) =>
         ((List<GameObject>)typeof(SpawnPool).GetField("_objs", BindingFlags.NonPublic | BindingFlags.Instance)
